@@ -569,8 +569,9 @@ public class GameController : MonoBehaviour {
 			timePara = 0f;
 		}
 		else if(modeSec == "Drift"){
-			eklenenDriftPara = driftPara - eklenenDriftPara;
-			ObscuredPrefs.SetFloat("ToplamPara",ObscuredPrefs.GetFloat("ToplamPara") + 2f * eklenenDriftPara);
+			// Drift pays 2 coins per point not yet paid; eklenenDriftPara holds the points already paid.
+			ObscuredPrefs.SetFloat("ToplamPara",ObscuredPrefs.GetFloat("ToplamPara") + 2f * (driftPara - eklenenDriftPara));
+			eklenenDriftPara = driftPara;
 		}
 		pauseMenu.SetActive (true);
 		Time.timeScale = 0;
