@@ -119,8 +119,8 @@ namespace UnityEngine {
 			Begin();
 			Time.deltaTime = seconds * Time.timeScale;
 			time = Math.Round(time + Time.deltaTime, 6);
-			foreach (GameObject g in objects.Where(g => g.activeSelf && g.GetComponent<Rigidbody>() != null).ToList()) {
-				g.transform.position += g.GetComponent<Rigidbody>().velocity * Time.deltaTime;
+			foreach (Rigidbody r in objects.Where(g => g.activeSelf).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null).ToList()) {
+				r.transform.position += r.velocity * Time.deltaTime;
 			}
 			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
 			foreach (var r in routines.Where(r => r.at <= time).ToList()) {
