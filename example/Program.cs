@@ -120,7 +120,7 @@ public static class Program {
 	static void Yaz() {
 		FieldInfo[] alanlar = typeof(GameController).GetFields(Acik | BindingFlags.DeclaredOnly);
 		object[] degerler = alanlar.Select(f => f.GetValue(oyun)).ToArray();
-		Console.WriteLine("Shown: " + string.Join(", ", alanlar.Where(f => f.GetValue(oyun) is GameObject g && g.activeSelf).Select(f => f.Name).Concat(oyun.raceAlanSecimi.Where(g => g.activeSelf).Select(g => g.name))));
+		Console.WriteLine("Shown: " + string.Join(", ", alanlar.Where((f, i) => degerler[i] is GameObject g && g.activeSelf).Select(f => f.Name).Concat(oyun.raceAlanSecimi.Where(g => g.activeSelf).Select(g => g.name))));
 		Console.WriteLine("Texts: " + string.Join(", ", degerler.OfType<Text>().Where(t => t.enabled && t.gameObject.activeSelf && t.text != string.Empty).Select(t => t.gameObject.name + " \"" + t.text + "\" " + t.color)));
 		Console.WriteLine("Images: " + string.Join(", ", degerler.OfType<Image>().Select(i => i.gameObject.name + (i.enabled ? " on " : " off ") + i.color)));
 		Console.WriteLine("Time scale " + Time.timeScale + ", sound " + AudioListener.volume + ", music " + GameObject.Find("Sound").GetComponent<AudioSource>().volume + ", ToplamPara " + ObscuredPrefs.GetFloat("ToplamPara") + ", BestScore " + ObscuredPrefs.GetInt("BestScore") + ", camera view " + GameObject.FindGameObjectWithTag("MainCamera").GetComponent<RCCCamManager>().cameraMode);

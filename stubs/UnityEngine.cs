@@ -67,7 +67,7 @@ namespace UnityEngine {
 		internal bool awoken, started;
 
 		public void StartCoroutine(string methodName) {
-			Engine.Resume(this, (IEnumerator)Engine.Call(this, methodName));
+			Engine.Resume((IEnumerator)Engine.Call(this, methodName));
 		}
 		public void Invoke(string methodName, float time) {
 			Engine.invokes.Add((this, methodName, Engine.time + time));
@@ -78,7 +78,7 @@ namespace UnityEngine {
 	public static class Engine {
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<(MonoBehaviour owner, string method, double at)> invokes = new List<(MonoBehaviour, string, double)>();
-		static List<(MonoBehaviour owner, IEnumerator steps, double at)> routines = new List<(MonoBehaviour, IEnumerator, double)>();
+		static List<(IEnumerator steps, double at)> routines = new List<(IEnumerator, double)>();
 		// Scaled seconds played, kept to whole microseconds so that frames of 0.02 s add up to whole seconds
 		internal static double time;
 
@@ -95,8 +95,8 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void Resume(MonoBehaviour owner, IEnumerator steps) {
-			if (steps.MoveNext()) routines.Add((owner, steps, time + ((steps.Current as WaitForSeconds)?.seconds ?? 0)));
+		internal static void Resume(IEnumerator steps) {
+			if (steps.MoveNext()) routines.Add((steps, time + ((steps.Current as WaitForSeconds)?.seconds ?? 0)));
 		}
 
 		// Awake on each new behaviour, then Start, before its first Update
@@ -125,7 +125,7 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
 			foreach (var r in routines.Where(r => r.at <= time).ToList()) {
 				routines.Remove(r);
-				Resume(r.owner, r.steps);
+				Resume(r.steps);
 			}
 			foreach (var i in invokes.Where(i => i.at <= time).ToList()) {
 				invokes.Remove(i);
