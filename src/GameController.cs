@@ -311,9 +311,9 @@ public class GameController : MonoBehaviour {
 		else if(modeSec == "Drift"){
 			// Sideways speed is the velocity's component along the car's right axis. Each frame
 			// above 4.5 units/s adds one drift point, so the count depends on frame rate.
-			float driftForward = Mathf.Abs (Vector3.Dot(driftcar.gameObject.GetComponent<Rigidbody>().velocity, driftcar.right));
+			float yanHiz = Mathf.Abs (Vector3.Dot(driftcar.gameObject.GetComponent<Rigidbody>().velocity, driftcar.right));
 			
-			if(driftForward > 4.5f){
+			if(yanHiz > 4.5f){
 				driftPara ++;
 			}
 			
